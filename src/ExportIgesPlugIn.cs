@@ -9,9 +9,6 @@ namespace export_IGES
   using global::Eto.Forms;
   using global::Rhino;
   using global::Rhino.Commands;
-  using global::Rhino.DocObjects;
-  using global::Rhino.Input.Custom;
-  using global::Rhino.Geometry;
   using global::Rhino.PlugIns;
   using global::Rhino.Runtime;
   using global::Rhino.UI;
@@ -259,6 +256,200 @@ namespace export_IGES
     void OnDetailedButtonClick(object sender, EventArgs e)
     {
       DetailedDialog();
+    }
+  }
+
+  public enum IgesDialogResult
+  {
+    Success = 0,
+    Cancel,
+    ShowDetailedDialog
+  }
+
+  public class IgesOptions
+  {
+    public string Name;
+    public int Units;
+  }
+
+  public class IgesOptionsTable
+  {
+    public List<IgesOptions> Options = new List<IgesOptions> { new IgesOptions { Name = Localization.LocalizeString("Default", 97) } };
+    public int OptionIndex;
+
+    public int FindOption(string name, bool caseSensitive)
+    {
+      return Options.FindIndex(opts => string.Equals(opts.Name, name, caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
+    }
+  }
+
+  static class UnsafeNativeMethods
+  {
+    public static void CallIgesHelp()
+    {
+      RhinoHelp.Show("iges-export");
+    }
+  }
+
+  public class ExportIgesPlugIn : PlugIn
+  {
+    public readonly IgesOptionsTable OptionsTable = new IgesOptionsTable();
+
+    public ExportIgesPlugIn()
+    {
+      Instance = this;
+    }
+
+    public static ExportIgesPlugIn Instance { get; private set; }
+
+    public static DropDown UnitsList()
+    {
+      DropDown list = new DropDown();
+      string[] units = { "Inches", "Millimeters", "Feet", "Miles", "Meters", "Kilometers", "Mils", "Microns", "Centimeters", "Microinches" };
+      // The ids 98 to 107.
+      for (int i = 0; i < units.Length; i++)
+        list.Items.Add(Localization.LocalizeString(units[i], 98 + i));
+      return list;
+    }
+
+    internal static void FillOptionsList(DropDown list, List<IgesOptions> options, int selectedIndex)
+    {
+      list.Items.Clear();
+      options.ForEach(opts => list.Items.Add(opts.Name));
+      list.SelectedIndex = selectedIndex;
+    }
+
+    public IgesDialogResult ShowSimpleDialog(IntPtr parent, bool bInCommand)
+    {
+      if (bInCommand && Settings.GetBool("DontShowDialog", false))
+        return Result.Success == new ExportIgesDisableDialogDialog().ShowModal() ? IgesDialogResult.Success : IgesDialogResult.Cancel;
+      ExportIgesSimpleDialog dialog = new ExportIgesSimpleDialog { BInCommand = bInCommand };
+      IgesDialogResult rc = ShowOptionsDialog(dialog, dialog.OptionsList, dialog.UnitsList);
+      return IgesDialogResult.ShowDetailedDialog == rc ? ShowDetailedDialog(parent, bInCommand) : rc;
+    }
+
+    public IgesDialogResult ShowDetailedDialog(IntPtr parent, bool bInCommand)
+    {
+      ExportIgesDetailedDialog dialog = new ExportIgesDetailedDialog();
+      return ShowOptionsDialog(dialog, dialog.OptionsList, dialog.UnitsList);
+    }
+
+    IgesDialogResult ShowOptionsDialog(Dialog<IgesDialogResult> dialog, DropDown optionsList, DropDown unitsList)
+    {
+      FillOptionsList(optionsList, OptionsTable.Options, OptionsTable.OptionIndex);
+      unitsList.SelectedIndex = OptionsTable.Options[OptionsTable.OptionIndex].Units;
+      IgesDialogResult rc = dialog.ShowModal();
+      if (IgesDialogResult.Cancel != rc)
+        OptionsTable.Options[OptionsTable.OptionIndex].Units = unitsList.SelectedIndex;
+      return rc;
+    }
+
+    public IgesDialogResult ShowEditTypesDialog(IntPtr parent, bool bInCommand)
+    {
+      ExportIgesEditTypesDialog dialog = new ExportIgesEditTypesDialog();
+      if (IgesDialogResult.Success == dialog.ShowModal())
+        OptionsTable.Options = dialog.Options;
+      return dialog.Result;
+    }
+
+    public Result ShowEditTypeDetailsDialog(ref IgesOptions opts)
+    {
+      ExportIgesEditTypeDetailsDialog dialog = new ExportIgesEditTypeDetailsDialog();
+      dialog.NameBox.Text = opts.Name;
+      dialog.UnitsList.SelectedIndex = opts.Units;
+      if (IgesDialogResult.Cancel == dialog.ShowModal())
+        return Result.Cancel;
+      opts = new IgesOptions { Name = dialog.NameBox.Text, Units = dialog.UnitsList.SelectedIndex };
+      return Result.Success;
+    }
+  }
+
+  class ExportIgesOkCancelDialog : Dialog<IgesDialogResult>
+  {
+    protected ExportIgesOkCancelDialog(string title)
+    {
+      Title = title;
+      Resizable = false;
+      Result = IgesDialogResult.Cancel;
+      DefaultButton = new Button { Text = Localization.LocalizeString("OK", 108) };
+      DefaultButton.Click += (sender, e) => Close(IgesDialogResult.Success);
+      AbortButton = new Button { Text = Localization.LocalizeString("Cancel", 109) };
+      AbortButton.Click += (sender, e) => Close(IgesDialogResult.Cancel);
+    }
+
+    protected void SetRows(params TableRow[] rows)
+    {
+      TableLayout layout = new TableLayout { Padding = new Padding(10), Spacing = new Size(5, 5) };
+      layout.Rows.AddRange(rows);
+      layout.Rows.Add(new TableRow(null, DefaultButton, AbortButton));
+      Content = layout;
+    }
+  }
+
+  class ExportIgesDetailedDialog : ExportIgesOkCancelDialog
+  {
+    public readonly DropDown OptionsList = new DropDown();
+    public readonly DropDown UnitsList = ExportIgesPlugIn.UnitsList();
+
+    public ExportIgesDetailedDialog()
+      : base(Localization.LocalizeString("IGES Export Detailed Options", 110))
+    {
+      Button editTypesButton = new Button { Text = Localization.LocalizeString("Edit Types...", 111) };
+      editTypesButton.Click += (sender, e) =>
+      {
+        ExportIgesPlugIn.Instance.ShowEditTypesDialog(IntPtr.Zero, false);
+        ExportIgesPlugIn.FillOptionsList(OptionsList, ExportIgesPlugIn.Instance.OptionsTable.Options, OptionsList.SelectedIndex);
+      };
+      DefaultButton.Click += (sender, e) =>
+      {
+        ExportIgesPlugIn.Instance.OptionsTable.OptionIndex = OptionsList.SelectedIndex;
+        ExportIgesPlugIn.Instance.Settings.SetInteger("CurrentIndex", OptionsList.SelectedIndex);
+      };
+      SetRows(new TableRow(OptionsList, editTypesButton), new TableRow(new Label { Text = Localization.LocalizeString("IGES Units: ", 112) }, UnitsList));
+    }
+  }
+
+  class ExportIgesEditTypesDialog : ExportIgesOkCancelDialog
+  {
+    // A copy: Cancel leaves the table as it was.
+    public readonly List<IgesOptions> Options = new List<IgesOptions>(ExportIgesPlugIn.Instance.OptionsTable.Options);
+    readonly DropDown typesList = new DropDown();
+
+    public ExportIgesEditTypesDialog()
+      : base(Localization.LocalizeString("Edit IGES Types", 113))
+    {
+      ExportIgesPlugIn.FillOptionsList(typesList, Options, ExportIgesPlugIn.Instance.OptionsTable.OptionIndex);
+      Button newButton = new Button { Text = Localization.LocalizeString("New...", 114) };
+      newButton.Click += (sender, e) => EditType(Options.Count);
+      Button editButton = new Button { Text = Localization.LocalizeString("Edit...", 115) };
+      editButton.Click += (sender, e) => EditType(typesList.SelectedIndex);
+      SetRows(new TableRow(typesList, newButton, editButton));
+    }
+
+    void EditType(int index)
+    {
+      IgesOptions opts = index < Options.Count ? Options[index] : new IgesOptions();
+      if (0 != (int)ExportIgesPlugIn.Instance.ShowEditTypeDetailsDialog(ref opts))
+        return;
+      if (index < Options.Count)
+        Options[index] = opts;
+      else
+        Options.Add(opts);
+      ExportIgesPlugIn.FillOptionsList(typesList, Options, index);
+    }
+  }
+
+  class ExportIgesEditTypeDetailsDialog : ExportIgesOkCancelDialog
+  {
+    public readonly TextBox NameBox = new TextBox();
+    public readonly DropDown UnitsList = ExportIgesPlugIn.UnitsList();
+
+    public ExportIgesEditTypeDetailsDialog()
+      : base(Localization.LocalizeString("IGES Type Details", 116))
+    {
+      SetRows(
+        new TableRow(new Label { Text = Localization.LocalizeString("Name: ", 117) }, NameBox),
+        new TableRow(new Label { Text = Localization.LocalizeString("IGES Units: ", 118) }, UnitsList));
     }
   }
 }
