@@ -306,7 +306,6 @@ namespace export_IGES
     {
       DropDown list = new DropDown();
       string[] units = { "Inches", "Millimeters", "Feet", "Miles", "Meters", "Kilometers", "Mils", "Microns", "Centimeters", "Microinches" };
-      // The ids 98 to 107.
       for (int i = 0; i < units.Length; i++)
         list.Items.Add(Localization.LocalizeString(units[i], 98 + i));
       return list;
@@ -381,7 +380,7 @@ namespace export_IGES
     {
       TableLayout layout = new TableLayout { Padding = new Padding(10), Spacing = new Size(5, 5) };
       layout.Rows.AddRange(rows);
-      layout.Rows.Add(new TableRow(null, DefaultButton, AbortButton));
+      layout.Rows.Add(new TableLayout { Rows = { new TableRow(null, DefaultButton, AbortButton) } });
       Content = layout;
     }
   }

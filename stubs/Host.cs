@@ -145,15 +145,19 @@ namespace Eto.Forms
 
   public class Label : WF.Label
   {
+    public Label() => AutoSize = true;
+
     public TextAlignment TextAlignment { set => TextAlign = (global::System.Drawing.ContentAlignment)value; }
   }
 
   public class Button : WF.Button
   {
+    public Button() => AutoSize = true;
   }
 
   public class CheckBox : WF.CheckBox
   {
+    public CheckBox() => AutoSize = true;
   }
 
   public class TextBox : WF.TextBox
@@ -181,14 +185,14 @@ namespace Eto.Forms
     public List<TableRow> Rows = new List<TableRow>();
     public Drawing.Size Spacing;
 
-    // A null row or cell stays empty; Spacing is left to the margins.
+    // Nulls stay empty; Spacing is left to the margins.
     internal TableLayout Build()
     {
+      AutoSize = true;
       for (int row = 0; row < Rows.Count; row++)
         for (int column = 0; column < Rows[row]?.Cells.Count; column++)
           if (Rows[row].Cells[column] is WF.Control control)
           {
-            control.AutoSize = true;
             (control as TableLayout)?.Build();
             Controls.Add(control, column, row);
           }

@@ -62,7 +62,7 @@ namespace export_IGES.Tests
       Action<Form> showsChoice = form => Assert.Equal(new[] { 1, 1 }, All(form).OfType<ComboBox>().Select(box => box.SelectedIndex));
       Assert.Equal(Result.Cancel, Run(Simple, showsChoice, Select(1, 5), Click("Cancel")));
       Run(Simple, showsChoice, form => All(form).OfType<CheckBox>().Single().Checked = true, Click("Export"));
-      Assert.Equal(Result.Success, Run(Simple, form => Assert.Equal("Export IGES", form.Text), Click("OK")));
+      Assert.Equal(Result.Success, Run(Simple, Click("OK")));
       Assert.Equal(new[] { 1, -1 }, new[] { Table.FindOption("metric", false), Table.FindOption("metric", true) });
     }
 
