@@ -2,9 +2,6 @@ namespace export_IGES
 {
   using global::System;
   using global::System.Collections.Generic;
-  using global::System.IO;
-  using global::System.Runtime;
-  using global::System.Text;
   using global::Eto.Drawing;
   using global::Eto.Forms;
   using global::Rhino;
@@ -91,7 +88,7 @@ namespace export_IGES
       // reports Cancel.
       Result = Result.Cancel;
 
-      Button okButton = new Button { Text = Localization.LocalizeString("OK", 88) }; ;
+      Button okButton = new Button { Text = Localization.LocalizeString("OK", 88) };
       DefaultButton = okButton;
       DefaultButton.Click += (sender, e) => { Close(Result.Success); };
 
