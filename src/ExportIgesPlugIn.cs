@@ -43,7 +43,7 @@ namespace export_IGES
     {
       // Any nonzero value from the dialog call is reported as Cancel, so only a zero value counts
       // as Success.
-      bool rc = 0 != (int)ExportIgesPlugIn.Instance.ShowDetailedDialog(IntPtr.Zero, true);
+      bool rc = IgesDialogResult.Success != ExportIgesPlugIn.Instance.ShowDetailedDialog(IntPtr.Zero, true);
       return rc ? Result.Cancel : Result.Success;
     }
   }
@@ -58,7 +58,7 @@ namespace export_IGES
     protected override Result RunCommand( RhinoDoc doc, RunMode mode )
     {
       // Any nonzero value is reported as Cancel, so only zero maps to Success.
-      bool rc = 0 != (int)ExportIgesPlugIn.Instance.ShowEditTypesDialog(IntPtr.Zero, true);
+      bool rc = IgesDialogResult.Success != ExportIgesPlugIn.Instance.ShowEditTypesDialog(IntPtr.Zero, true);
       return rc ? Result.Cancel : Result.Success;
     }
   }
@@ -73,7 +73,7 @@ namespace export_IGES
     protected override Result RunCommand( RhinoDoc doc, RunMode mode )
     {
       // Any nonzero value is reported as Cancel, so only zero maps to Success.
-      bool rc = 0 != (int)ExportIgesPlugIn.Instance.ShowSimpleDialog(IntPtr.Zero, true);
+      bool rc = IgesDialogResult.Success != ExportIgesPlugIn.Instance.ShowSimpleDialog(IntPtr.Zero, true);
       return rc ? Result.Cancel : Result.Success;
     }
   }
@@ -425,7 +425,7 @@ namespace export_IGES
     void EditType(int index)
     {
       IgesOptions opts = index < Options.Count ? Options[index] : new IgesOptions();
-      if (0 != (int)ExportIgesPlugIn.Instance.ShowEditTypeDetailsDialog(ref opts))
+      if (Rhino.Commands.Result.Success != ExportIgesPlugIn.Instance.ShowEditTypeDetailsDialog(ref opts))
         return;
       if (index < Options.Count)
         Options[index] = opts;
