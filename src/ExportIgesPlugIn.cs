@@ -26,9 +26,7 @@ namespace export_IGES
       IgesOptions opts = new IgesOptions();
       // The options object is passed by ref, so the dialog may replace it. The dialog's Result is
       // returned unchanged.
-      Result rc = ExportIgesPlugIn.Instance.ShowEditTypeDetailsDialog(ref opts);
-
-      return rc;
+      return ExportIgesPlugIn.Instance.ShowEditTypeDetailsDialog(ref opts);
     }
   }
 
