@@ -124,7 +124,7 @@ namespace export_IGES
     public readonly DropDown UnitsList;
     public readonly DropDown OptionsList;
     public readonly CheckBox CheckDontShowDialog;
-    public bool BInCommand = false;
+    public bool InCommand = false;
 
     public ExportIgesSimpleDialog()
     {
@@ -313,16 +313,16 @@ namespace export_IGES
       list.SelectedIndex = selectedIndex;
     }
 
-    public IgesDialogResult ShowSimpleDialog(IntPtr parent, bool bInCommand)
+    public IgesDialogResult ShowSimpleDialog(IntPtr parent, bool inCommand)
     {
-      if (bInCommand && Settings.GetBool("DontShowDialog", false))
+      if (inCommand && Settings.GetBool("DontShowDialog", false))
         return Result.Success == new ExportIgesDisableDialogDialog().ShowModal() ? IgesDialogResult.Success : IgesDialogResult.Cancel;
-      ExportIgesSimpleDialog dialog = new ExportIgesSimpleDialog { BInCommand = bInCommand };
+      ExportIgesSimpleDialog dialog = new ExportIgesSimpleDialog { InCommand = inCommand };
       IgesDialogResult rc = ShowOptionsDialog(dialog, dialog.OptionsList, dialog.UnitsList);
-      return IgesDialogResult.ShowDetailedDialog == rc ? ShowDetailedDialog(parent, bInCommand) : rc;
+      return IgesDialogResult.ShowDetailedDialog == rc ? ShowDetailedDialog(parent, inCommand) : rc;
     }
 
-    public IgesDialogResult ShowDetailedDialog(IntPtr parent, bool bInCommand)
+    public IgesDialogResult ShowDetailedDialog(IntPtr parent, bool inCommand)
     {
       ExportIgesDetailedDialog dialog = new ExportIgesDetailedDialog();
       return ShowOptionsDialog(dialog, dialog.OptionsList, dialog.UnitsList);
@@ -338,7 +338,7 @@ namespace export_IGES
       return rc;
     }
 
-    public IgesDialogResult ShowEditTypesDialog(IntPtr parent, bool bInCommand)
+    public IgesDialogResult ShowEditTypesDialog(IntPtr parent, bool inCommand)
     {
       ExportIgesEditTypesDialog dialog = new ExportIgesEditTypesDialog();
       if (IgesDialogResult.Success == dialog.ShowModal())
